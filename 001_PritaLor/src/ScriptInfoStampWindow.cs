@@ -1,8 +1,11 @@
 using Dynamo.Controls;
 using Dynamo.Models;
+using Dynamo.ViewModels;
+using System;
 using System.Drawing.Imaging;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media.Imaging;
 
 namespace PritaLor
 {
@@ -18,10 +21,21 @@ namespace PritaLor
 
         /// <summary>
         /// Both noteButton and ClipBoardButton route here; sender tells which one was clicked.
+        /// ClipBoardButton copies the picture to the clipboard; noteButton adds a note naming the
+        /// script to the current workspace of the Dynamo window that owns this dialog.
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-           
+            if (sender == ClipBoardButton)
+            {
+                Clipboard.SetImage((BitmapSource)DSimage.Source);
+            }
+            else if (sender == noteButton)
+            {
+                var viewModel = (DynamoViewModel)Owner.DataContext;
+                var workspace = viewModel.Model.CurrentWorkspace;
+                viewModel.Model.ExecuteCommand(new DynamoModel.CreateNoteCommand(Guid.NewGuid(), workspace.Name + " (" + workspace.FileName + ")", 0, 0, true));
+            }
         }
     }
 }

@@ -1,8 +1,12 @@
+using Autodesk.DesignScript.Geometry;
 using Autodesk.DesignScript.Runtime;
+using CyriTor.DynaMapsNodesUI;
 using Dynamo.Controls;
 using Dynamo.Graph.Nodes;
 using Dynamo.Wpf;
 using Newtonsoft.Json;
+using ProtoCore.AST.AssociativeAST;
+using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 
@@ -44,6 +48,17 @@ namespace CyriTor.CyriTor
             // registered with the node.
             RegisterAllPorts();
         }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.LiveFootPrint.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<List<Polygon>>(DynaMapsNodesFunctions.LiveFootPrint),
+                new List<AssociativeNode>());
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
+        }
     }
 
     [NodeName("BuildingFootPrintSurfaces")]
@@ -83,6 +98,22 @@ namespace CyriTor.CyriTor
 
             RegisterAllPorts();
         }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.LiveFootPrintAsSurface and splits the returned pair over the two outputs.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<List<List<object>>>(DynaMapsNodesFunctions.LiveFootPrintAsSurface),
+                new List<AssociativeNode>());
+            return new[]
+            {
+                AstFactory.BuildAssignment(AstIdentifierForPreview, functionCall),
+                AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), AstFactory.BuildIndexExpression(AstIdentifierForPreview, AstFactory.BuildIntNode(0))),
+                AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(1), AstFactory.BuildIndexExpression(AstIdentifierForPreview, AstFactory.BuildIntNode(1)))
+            };
+        }
     }
 
     [NodeName("TopoPoints")]
@@ -115,6 +146,17 @@ namespace CyriTor.CyriTor
 
             RegisterAllPorts();
         }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.LiveTopoPoint.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<List<Point>>(DynaMapsNodesFunctions.LiveTopoPoint),
+                new List<AssociativeNode>());
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
+        }
     }
 
     [NodeName("TopoPolySurface")]
@@ -143,6 +185,17 @@ namespace CyriTor.CyriTor
     new PortModel(PortType.Output, this, outPortData1));
 
             RegisterAllPorts();
+        }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.LiveTopoPolySurface.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<PolySurface>(DynaMapsNodesFunctions.LiveTopoPolySurface),
+                new List<AssociativeNode>());
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
         }
     }
 
@@ -204,6 +257,17 @@ namespace CyriTor.CyriTor
 
             RegisterAllPorts();
         }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.LiveRoadsAsPolycurves with the road types picked in the control.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<string, List<PolyCurve>>(DynaMapsNodesFunctions.LiveRoadsAsPolycurves),
+                new List<AssociativeNode> { AstFactory.BuildStringNode(comboBoxValue as string) });
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
+        }
     }
 
     [NodeName("TreePoints")]
@@ -232,6 +296,17 @@ namespace CyriTor.CyriTor
     new PortModel(PortType.Output, this, outPortData1));
 
             RegisterAllPorts();
+        }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.LiveTrees.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<List<Point>>(DynaMapsNodesFunctions.LiveTrees),
+                new List<AssociativeNode>());
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
         }
     }
 
@@ -300,6 +375,17 @@ namespace CyriTor.CyriTor
 
             RegisterAllPorts();
         }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.CleanRevitExtrusionDS with the input ports in order.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<Surface, double, object, object, object, object, object>(DynaMapsNodesFunctions.CleanRevitExtrusionDS),
+                inputAstNodes);
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
+        }
     }
 
     [NodeName("RoadsAsSurface")]
@@ -340,6 +426,17 @@ namespace CyriTor.CyriTor
     new PortModel(PortType.Output, this, outPortData1));
 
             RegisterAllPorts();
+        }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.RoadsAsFlatSurface with the input ports in order.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<PolyCurve[], double, Geometry[]>(DynaMapsNodesFunctions.RoadsAsFlatSurface),
+                inputAstNodes);
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
         }
     }
 
@@ -389,6 +486,22 @@ namespace CyriTor.CyriTor
 
             RegisterAllPorts();
         }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.ProjectRoadOnTopo and splits the returned pair over the two outputs.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<PolySurface, List<Surface>, List<List<PolySurface>>>(DynaMapsNodesFunctions.ProjectRoadOnTopo),
+                inputAstNodes);
+            return new[]
+            {
+                AstFactory.BuildAssignment(AstIdentifierForPreview, functionCall),
+                AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), AstFactory.BuildIndexExpression(AstIdentifierForPreview, AstFactory.BuildIntNode(0))),
+                AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(1), AstFactory.BuildIndexExpression(AstIdentifierForPreview, AstFactory.BuildIntNode(1)))
+            };
+        }
     }
 
     [NodeName("TreeByPoints")]
@@ -418,6 +531,17 @@ namespace CyriTor.CyriTor
     new PortModel(PortType.Output, this, outPortData1));
 
             RegisterAllPorts();
+        }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.TreeByPoints with the input ports in order.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<Point[], List<Geometry>>(DynaMapsNodesFunctions.TreeByPoints),
+                inputAstNodes);
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
         }
     }
 
@@ -473,6 +597,17 @@ namespace CyriTor.CyriTor
 
             RegisterAllPorts();
         }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.BuildingsOnTopo with the input ports in order.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<List<Surface>, List<double>, PolySurface, object, List<Geometry[]>>(DynaMapsNodesFunctions.BuildingsOnTopo),
+                inputAstNodes);
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
+        }
     }
 
     [NodeName("RoadsAsSubregions")]
@@ -504,6 +639,17 @@ namespace CyriTor.CyriTor
     new PortModel(PortType.Output, this, outPortData1));
 
             RegisterAllPorts();
+        }
+
+        /// <summary>
+        /// Calls DynaMapsNodesFunctions.subregionTest with the input ports in order.
+        /// </summary>
+        public override IEnumerable<AssociativeNode> BuildOutputAst(List<AssociativeNode> inputAstNodes)
+        {
+            var functionCall = AstFactory.BuildFunctionCall(
+                new Func<Surface, object>(DynaMapsNodesFunctions.subregionTest),
+                inputAstNodes);
+            return new[] { AstFactory.BuildAssignment(GetAstIdentifierForOutputIndex(0), functionCall) };
         }
     }
 

@@ -56,6 +56,7 @@ namespace DynaMapsViewExtension
                     MainGrid = { DataContext = dataContext},
                     Owner = p.DynamoWindow,
                 };
+                window.Closed += (s, e) => dataContext.Dispose();
 
                        window.Show();                
             };

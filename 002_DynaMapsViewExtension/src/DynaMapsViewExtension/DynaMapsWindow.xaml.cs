@@ -97,8 +97,8 @@ namespace DynaMapsViewExtension
                 CDensity.InnerText = Density.Value.ToString("G", CultureInfo.InvariantCulture);
                 xmldoc.DocumentElement.AppendChild(CDensity);
                 XmlNode CUnit = xmldoc.CreateElement("ExportUnits");
-                // A ComboBoxItem's ToString gives "System.Windows.Controls.ComboBoxItem: Meters",
-                // and the part after the last ": " leaves "Meters".
+                // A ComboBoxItem's ToString gives "System.Windows.Controls.ComboBoxItem: meters",
+                // and the part after the last ": " leaves "meters".
                 CUnit.InnerText = UnitBox.SelectedItem.ToString().Split(new[] { ": " }, StringSplitOptions.None).Last();
                 xmldoc.DocumentElement.AppendChild(CUnit);
 

@@ -5,7 +5,6 @@ using Autodesk.DesignScript.Runtime;
 using Dynamo;
 using Dynamo.Controls;
 using Dynamo.Wpf;
-using DynaMapsNodesUI.UIElements;
 using CyriTor.CyriTor;
 using System.Windows;
 using System.Windows.Controls;
@@ -31,7 +30,7 @@ namespace CyriTor
                 // grid.
                 var ui = new nodeUIRoadsAsSubregion();
                 nodeView.inputGrid.Children.Add(ui);
-                // With the node model as DataContext, the "{Binding Value}" in a view's XAML
+                // With the node model as DataContext, the "{Binding comboBoxValue}" in a view's XAML
                 // resolves against the model.
                 ui.DataContext = model;
             }
@@ -180,7 +179,7 @@ namespace CyriTor
                     watchText = watchText + item.Name + "/";
                 }
                 watch.Text = watchText;
-                // The TextBox binding uses UpdateSourceTrigger=Explicit, so Value on the
+                // The TextBox binding uses UpdateSourceTrigger=Explicit, so comboBoxValue on the
                 // DataContext changes only on this call. Setting Text alone would not reach the
                 // node.
                 watch.GetBindingExpression(TextBox.TextProperty).UpdateSource();
