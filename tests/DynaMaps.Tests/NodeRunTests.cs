@@ -178,8 +178,10 @@ namespace DynaMaps.Tests
 
             model.ForceRun();
 
-            Assert.IsType<PolySurface>(Assert.Single(Graph.Out<PolySurface>(projected, 0)));
-            Assert.IsType<PolySurface>(Assert.Single(Graph.Out<PolySurface>(projected, 1)));
+            // The road is the topography's part inside the road volume; the trimmed topography keeps every face.
+            Assert.Single(Assert.Single(Graph.Out<PolySurface>(projected, 0)).Surfaces());
+            int faces = ((PolySurface)topo.GetValue(0)).Surfaces().Length;
+            Assert.Equal(faces, Assert.Single(Graph.Out<PolySurface>(projected, 1)).Surfaces().Length);
             var blocks = Graph.Out<Geometry[]>(buildings);
             Assert.Equal(4, blocks.Count);
             Assert.All(blocks, b => Assert.IsAssignableFrom<Solid>(Assert.Single(b)));

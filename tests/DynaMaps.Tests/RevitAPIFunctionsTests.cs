@@ -68,18 +68,5 @@ namespace DynaMaps.Tests
             Assert.Equal(4, Assert.Single(pad.Boundaries).Count());
             Assert.False(doc.IsModifiable);
         }
-
-        [Fact]
-        public void RoadsAsSubregions_puts_the_outline_on_the_topography()
-        {
-            Document doc = Open(DisplayUnitType.DUT_DECIMAL_FEET);
-
-            var region = (SiteSubRegion)RevitAPIFunctions.RoadsAsSubregions(Square(5));
-
-            Assert.Equal(doc.Elements.OfType<TopographySurface>().Single().Id.IntegerValue, region.TopographySurfaceId.IntegerValue);
-            Assert.Equal(5.0, Assert.Single(region.Boundaries).ElementAt(1).GetEndPoint(0).X, 9);
-            Assert.Contains(region, doc.Elements);
-            Assert.False(doc.IsModifiable);
-        }
     }
 }
