@@ -235,9 +235,10 @@ namespace Autodesk.DesignScript.Geometry
         {
             var edges = surfaces.SelectMany(s => s.PerimeterCurves()).ToList();
             string Key(Point a, Point b) => $"{a.X:R},{a.Y:R},{a.Z:R}/{b.X:R},{b.Y:R},{b.Z:R}";
-            var counts = edges.GroupBy(e => new[] { Key(e.StartPoint, e.EndPoint), Key(e.EndPoint, e.StartPoint) }.Min())
-                .ToDictionary(g => g.Key, g => g.Count());
-            return edges.Where(e => counts[new[] { Key(e.StartPoint, e.EndPoint), Key(e.EndPoint, e.StartPoint) }.Min()] == 1).ToArray();
+            // The same key for an edge whichever way it runs.
+            string EdgeKey(Curve e) => new[] { Key(e.StartPoint, e.EndPoint), Key(e.EndPoint, e.StartPoint) }.Min();
+            var counts = edges.GroupBy(EdgeKey).ToDictionary(g => g.Key, g => g.Count());
+            return edges.Where(e => counts[EdgeKey(e)] == 1).ToArray();
         }
     }
 
