@@ -39,9 +39,6 @@ namespace DynaMaps.Tests
             Node(40, 48.001, 2.001, Tag("natural", "tree")), Node(41, 48.0003, 2.0003, Tag("denotation", "tree")),
             Node(42, 48.0004, 2.0004, Tag("tree", "no")));
 
-        static readonly double LatMul = Math.PI * 6378137 / 180;
-        static readonly double LonMul = LatMul * Math.Cos(48.001 * Math.PI / 180);
-
         public NodeRunTests()
         {
             Write(City);

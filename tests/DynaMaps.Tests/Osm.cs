@@ -13,6 +13,9 @@ namespace DynaMaps.Tests
     static class Osm
     {
         public const double MinLat = 48.0, MaxLat = 48.002, MinLon = 2.0, MaxLon = 2.002;
+        // The projection in metres about the map centre: length per degree of latitude and of longitude.
+        public static readonly double LatMul = System.Math.PI * 6378137 / 180;
+        public static readonly double LonMul = LatMul * System.Math.Cos((MinLat + MaxLat) / 2 * System.Math.PI / 180);
         public static readonly string[] Caches = { "Ftpr", "Srf", "Pts", "Msh", "Rds", "Trs" };
 
         public static string Node(int id, double lat, double lon, string tags = "") =>

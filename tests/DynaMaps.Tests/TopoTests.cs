@@ -19,8 +19,6 @@ namespace DynaMaps.Tests
     {
         // With these bounds a density of 3 keeps every row: 4 latitudes by 4 longitudes.
         const int Density = 3, Side = Density + 1;
-        static readonly double LatMul = Math.PI * 6378137 / 180;
-        static readonly double LonMul = LatMul * Math.Cos((Osm.MinLat + (Osm.MaxLat - Osm.MinLat) / 2) * Math.PI / 180);
 
         static double Lat(int row) => Osm.MinLat + row * (Osm.MaxLat - Osm.MinLat) / Density;
         static double Lon(int col) => Osm.MinLon + col * (Osm.MaxLon - Osm.MinLon) / Density;
@@ -49,8 +47,8 @@ namespace DynaMaps.Tests
 
         static void AssertAt(DSPoint p, int row, int col, double z)
         {
-            Assert.Equal((Lon(col) - Osm.MinLon - (Osm.MaxLon - Osm.MinLon) / 2) * LonMul, p.X, 6);
-            Assert.Equal((Lat(row) - Osm.MinLat - (Osm.MaxLat - Osm.MinLat) / 2) * LatMul, p.Y, 6);
+            Assert.Equal((Lon(col) - Osm.MinLon - (Osm.MaxLon - Osm.MinLon) / 2) * Osm.LonMul, p.X, 6);
+            Assert.Equal((Lat(row) - Osm.MinLat - (Osm.MaxLat - Osm.MinLat) / 2) * Osm.LatMul, p.Y, 6);
             Assert.Equal(z, p.Z, 9);
         }
 
