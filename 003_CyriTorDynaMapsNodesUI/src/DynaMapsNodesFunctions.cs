@@ -706,10 +706,10 @@ namespace CyriTor.DynaMapsNodesUI
         #region Nodes not part of current package.
         public static IEnumerable<double> Range(double min, double max, double step)
         {
-            // The max bound is inclusive, but values are built by repeated addition. Rounding can
-            // therefore drop the last value: 0 to 1 by 0.25 gives five values, while some steps
-            // give one fewer. The step must be positive or the loop never ends.
-            for (var i = min; i <= max; i += step)
+            // The max bound is inclusive; values are built by repeated addition, so the loop runs to
+            // half a step past max and rounding can't drop the last value: 0 to 1 by 0.25 gives five
+            // values. The step must be positive or the loop never ends.
+            for (var i = min; i <= max + step / 2; i += step)
                 yield return i;
         }   
         

@@ -17,8 +17,7 @@ namespace DynaMaps.Tests
     [Collection("Revit document")]
     public class TopoTests : IDisposable
     {
-        // With these bounds a density of 3 keeps every row: 4 latitudes by 4 longitudes.
-        const int Density = 3, Side = Density + 1;
+        const int Density = 4, Side = Density + 1;
 
         static double Lat(int row) => Osm.MinLat + row * (Osm.MaxLat - Osm.MinLat) / Density;
         static double Lon(int col) => Osm.MinLon + col * (Osm.MaxLon - Osm.MinLon) / Density;
