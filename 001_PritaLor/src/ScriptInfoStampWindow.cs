@@ -5,6 +5,7 @@ using System;
 using System.Drawing.Imaging;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 namespace PritaLor
@@ -17,6 +18,14 @@ namespace PritaLor
         public ScriptInfoStampWindow()
         {
             InitializeComponent();
+            // Once loaded, DSimage shows the owning window (the Dynamo window) rendered into a bitmap,
+            // the picture that ClipBoardButton copies.
+            Loaded += (s, e) =>
+            {
+                var picture = new RenderTargetBitmap((int)Owner.ActualWidth, (int)Owner.ActualHeight, 96, 96, PixelFormats.Pbgra32);
+                picture.Render(Owner);
+                DSimage.Source = picture;
+            };
         }
 
         /// <summary>

@@ -153,16 +153,20 @@ namespace DynaMapsViewExtension
             
         }
         
+        // The view kept by saveLocation; goToSavedLocation leaves the map as it is while nothing is saved.
+        private Microsoft.Maps.MapControl.WPF.Location savedCenter;
+        private double savedZoomLevel;
+
         public void saveLocation(object sender, RoutedEventArgs e)
         {
-            
-
+            savedCenter = MAPLuv.Center;
+            savedZoomLevel = MAPLuv.ZoomLevel;
         }
 
         public void goToSavedLocation(object sender, RoutedEventArgs e)
         {
-            
-
+            if (savedCenter != null)
+                MAPLuv.SetView(savedCenter, savedZoomLevel);
         }
 
         public void TakeMeToAdress(object sender, RoutedEventArgs e)
@@ -270,12 +274,12 @@ namespace DynaMapsViewExtension
                 { 
                 // The true argument shows labels on the aerial imagery.
                 MAPLuv.Mode = new AerialMode(true);
-                planMode.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("Resources/mapLogo.png", UriKind.Relative));
+                planMode.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/DynaMapsViewExtension;component/src/DynaMapsViewExtension/Resources/mapLogo.png"));
             }
             else
             {
                 MAPLuv.Mode = new RoadMode();
-                planMode.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("Resources/SatelliteLogo.png", UriKind.Relative)); 
+                planMode.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/DynaMapsViewExtension;component/src/DynaMapsViewExtension/Resources/SatelliteLogo.png")); 
             
             }
 
