@@ -417,20 +417,26 @@ namespace CyriTor.DynaMapsNodesUI
                             // multiplied by 3, so 4 levels gives 12. "height" stops the scan, so a
                             // height tag wins whether it comes before or after levels. The regex
                             // keeps only digits and dots, so "12 m" parses as 12.
-                            foreach (XmlNode tag2 in way.SelectNodes("tag"))
+                            // An unparsable value, such as one with no digits, leaves floorNumber
+                            // at its previous value, as for relations.
+                            try
                             {
-                                if (tag2.Attributes["k"].Value == "building:levels")
+                                foreach (XmlNode tag2 in way.SelectNodes("tag"))
                                 {
-                                    floorNumber = double.Parse(Regex.Replace(tag2.Attributes["v"].Value, "[^0-9.]", ""), CultureInfo.InvariantCulture)*3;
+                                    if (tag2.Attributes["k"].Value == "building:levels")
+                                    {
+                                        floorNumber = double.Parse(Regex.Replace(tag2.Attributes["v"].Value, "[^0-9.]", ""), CultureInfo.InvariantCulture)*3;
 
 
-                                }
-                                else if (tag2.Attributes["k"].Value == "height")
-                                {
-                                    floorNumber = double.Parse(Regex.Replace(tag2.Attributes["v"].Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
-                                    break;
+                                    }
+                                    else if (tag2.Attributes["k"].Value == "height")
+                                    {
+                                        floorNumber = double.Parse(Regex.Replace(tag2.Attributes["v"].Value, "[^0-9.]", ""), CultureInfo.InvariantCulture);
+                                        break;
+                                    }
                                 }
                             }
+                            catch { }
 
                         }
 
@@ -614,7 +620,8 @@ namespace CyriTor.DynaMapsNodesUI
                                 }
                             }
                             catch { }
-                            Floors.Add(floorNumber);
+                            // One height for each surface this relation added, none if it added none.
+                            while (Floors.Count < extrusions.Count) Floors.Add(floorNumber);
 
 
 
@@ -638,7 +645,7 @@ namespace CyriTor.DynaMapsNodesUI
             }
 
             var extFloors = new List<Object>();
-            var maxFlr = Floors.Max();
+            var maxFlr = Floors.DefaultIfEmpty().Max();
             double minFlr;
             try
             {
@@ -846,6 +853,7 @@ namespace CyriTor.DynaMapsNodesUI
             Stream data = response.GetResponseStream();
             StreamReader sr = new StreamReader(data);
             String txtjson = sr.ReadToEnd();
+            response.Close();
 
             //read the return json
              dynamic jsonDictTW = JsonConvert.DeserializeObject(txtjson);
@@ -1019,6 +1027,7 @@ namespace CyriTor.DynaMapsNodesUI
             Stream data = response.GetResponseStream();
             StreamReader sr = new StreamReader(data);
             String txtjson = sr.ReadToEnd();
+            response.Close();
 
             //read the return json
             dynamic jsonDictTW = JsonConvert.DeserializeObject(txtjson);
@@ -1489,9 +1498,10 @@ namespace CyriTor.DynaMapsNodesUI
             {
                 try
                 { 
-                    // Each terrain face has the road volume removed. Faces where the subtraction
-                    // fails are dropped from the cut terrain rather than stopping the node.
-                    cutSurfaces.Add(surf.SubtractFrom(topoUnion).First() as Surface);
+                    // Each terrain face has the road volume removed, and every piece left is kept. Faces
+                    // where the subtraction fails are dropped from the cut terrain rather than stopping
+                    // the node.
+                    foreach (var piece in surf.SubtractFrom(topoUnion)) cutSurfaces.Add(piece as Surface);
                     surf.Dispose();
                 }
                 catch (Exception) { }
@@ -1577,8 +1587,9 @@ namespace CyriTor.DynaMapsNodesUI
             {
                 double distSrfToTopo = shp.DistanceTo(TopoPolySurface);
                 DistZAxTopo.Add(distSrfToTopo);
-                // The footprint is moved up by its distance to the terrain. DistanceTo returns a
-                // value that is never negative, so this always moves upward.
+                // The footprint is moved by its distance to the terrain. DistanceTo is never
+                // negative, so the move is downward when moving down brings the footprint nearer.
+                if (shp.Translate(0, 0, -distSrfToTopo).DistanceTo(TopoPolySurface) < distSrfToTopo) distSrfToTopo = -distSrfToTopo;
                 Surface shiftSrf = shp.Translate(0, 0, distSrfToTopo) as Surface;
                 // The shifted footprint is thickened one way by its height to form the building
                 // block.
@@ -1596,11 +1607,11 @@ namespace CyriTor.DynaMapsNodesUI
                 
                 var comparisonSrf = TopoPolySurface.PerimeterCurves();
                 var comparisonSrfPoly = PolyCurve.ByJoinedCurves(comparisonSrf);
-                double comparisonSrfTranslateZDist = DistZAxTopo.Max();
+                double comparisonSrfTranslateZDist = DistZAxTopo.DefaultIfEmpty().Max() + Elevations.DefaultIfEmpty().Max();
 
-                // The terrain outline is dropped by the largest lift and extruded six times that
-                // distance upward. The clipping volume covers every lifted building within the
-                // terrain's plan outline, and buildings are trimmed to that outline.
+                // The terrain outline is dropped by the largest move plus the tallest height and
+                // extruded six times that distance upward. The clipping volume covers every moved
+                // building within the terrain's plan outline, and buildings are trimmed to that outline.
                 var shiftedComparisonSrfPoly = comparisonSrfPoly.Translate(0, 0, -comparisonSrfTranslateZDist) as PolyCurve;
                 var extractSrf = shiftedComparisonSrfPoly.ExtrudeAsSolid(Vector.ZAxis(), comparisonSrfTranslateZDist*6);
                 

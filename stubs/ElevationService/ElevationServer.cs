@@ -54,8 +54,6 @@ namespace ElevationService
                 var request = (HttpWebRequest)WebRequest.CreateDefault(new Uri("http://127.0.0.1:" + port + uri.PathAndQuery));
                 request.Proxy = null; // loopback only, never through a proxy
                 request.KeepAlive = false;
-                // The caller never closes its responses, and Mono keeps a connection busy until then.
-                request.ServicePoint.ConnectionLimit = int.MaxValue;
                 return request;
             }
         }

@@ -91,6 +91,33 @@ namespace DynaMaps.Tests
         }
 
         [Fact]
+        public void N2_each_surface_keeps_its_own_height_and_an_area_without_buildings_gives_empty_lists()
+        {
+            // Way 10's height has no digits. Relation 20 has two outer rings, 21 none that resolves, 22 one.
+            Write(string.Concat(
+                Node(1, 48.0005, 2.0005), Node(2, 48.0005, 2.0008), Node(3, 48.0008, 2.0008),
+                Node(4, 48.0012, 2.0012), Node(5, 48.0012, 2.0015), Node(6, 48.0015, 2.0015),
+                Node(7, 48.0016, 2.0002), Node(8, 48.0016, 2.0006), Node(9, 48.0019, 2.0006),
+                Way(10, Tag("building", "yes") + Tag("height", "unknown"), 1, 2, 3, 1),
+                Way(14, "", 4, 5, 6, 4), Way(15, "", 1, 3, 2, 1), Way(16, "", 7, 8, 9, 7),
+                "<relation id=\"20\"><member type=\"way\" ref=\"14\" role=\"outer\"/><member type=\"way\" ref=\"15\" role=\"outer\"/>"
+                    + Tag("building", "yes") + Tag("height", "9") + "</relation>",
+                "<relation id=\"21\"><member type=\"way\" ref=\"999\" role=\"outer\"/>" + Tag("building", "yes") + Tag("height", "5") + "</relation>",
+                "<relation id=\"22\"><member type=\"way\" ref=\"16\" role=\"outer\"/>" + Tag("building", "yes") + Tag("height", "30") + "</relation>"));
+            var node = Run(new LiveFootPrintAsSurfaceNodeModel());
+
+            Assert.Equal(4, Graph.Out<Surface>(node, 0).Count);
+            var heights = Graph.Out<double>(node, 1);
+            Assert.InRange(heights[0], 9, 30);
+            Assert.Equal(new[] { 9.0, 9.0, 30.0 }, heights.Skip(1));
+
+            Write(Node(1, 48.001, 2.001));
+            Run(node);
+            Assert.Empty(Graph.Out<Surface>(node, 0));
+            Assert.Empty(Graph.Out<double>(node, 1));
+        }
+
+        [Fact]
         public void Feet_scale_the_radius_and_the_heights()
         {
             Write(City, "feet");
@@ -182,6 +209,36 @@ namespace DynaMaps.Tests
             var blocks = Graph.Out<Geometry[]>(buildings);
             Assert.Equal(4, blocks.Count);
             Assert.All(blocks, b => Assert.IsAssignableFrom<Solid>(Assert.Single(b)));
+        }
+
+        [Fact]
+        public void N11_buildings_move_down_onto_terrain_below_them_and_no_buildings_give_none()
+        {
+            string samples = Path.Combine(Path.GetTempPath(), "DynaMapsTestSamples.txt");
+            File.WriteAllText(samples, "48.0 2.0 -30\n48.002 2.002 -40\n");
+            ElevationService.ElevationServer.Register(samples);
+            var topo = new LiveTopoMeshNodeModel();
+            var footprints = new LiveFootPrintAsSurfaceNodeModel();
+            var crop = new BoolSelector { Value = true };
+            var buildings = new ProjectBuildingsOnTopoNodeModel();
+            var model = Graph.Model(topo, footprints, crop, buildings);
+            Graph.Wire(footprints, 0, buildings, 0);
+            Graph.Wire(footprints, 1, buildings, 1);
+            Graph.Wire(topo, 0, buildings, 2);
+            Graph.Wire(crop, 0, buildings, 3);
+
+            model.ForceRun();
+
+            var blocks = Graph.Out<Geometry[]>(buildings);
+            var surfaces = Graph.Out<Surface>(footprints);
+            Point below = Point.ByCoordinates(0, 0, -1000);
+            Assert.Equal(4, blocks.Count);
+            Assert.All(blocks.Zip(surfaces, (b, s) => b[0].DistanceTo(below) < s.DistanceTo(below)), Assert.True);
+
+            Write(Node(1, 48.001, 2.001));
+            model.ForceRun();
+            Assert.Equal("", buildings.ToolTipText);
+            Assert.Empty(Graph.Out<Geometry[]>(buildings));
         }
 
         [Fact]
