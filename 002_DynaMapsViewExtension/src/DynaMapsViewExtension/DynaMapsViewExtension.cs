@@ -73,7 +73,7 @@ namespace DynaMapsViewExtension
 
         public string UniqueId
         {
-            get { return Guid.NewGuid().ToString(); }
+            get { return "0e3befba-7a13-4e66-b910-094830d96310"; }
         }
 
         public string Name

@@ -87,6 +87,7 @@ namespace DynaMapsViewExtension
                 Stream responseStream = webResponse.GetResponseStream();
                 StreamReader oReader = new StreamReader( responseStream );
                 string Response = oReader.ReadToEnd(  );
+                webResponse.Close();
 
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.LoadXml(Response);
@@ -134,6 +135,8 @@ namespace DynaMapsViewExtension
         public void TakeMeToProjectCoordinates(object sender, RoutedEventArgs e)
         {
             Document doc = RevitServices.Persistence.DocumentManager.Instance.CurrentDBDocument;
+            // Outside Revit, or with no document open, there is no project location to show.
+            if (doc == null) return;
             SiteLocation ProjectLocation = doc.SiteLocation;
             
             var ProjLocation = new Microsoft.Maps.MapControl.WPF.Location();
@@ -177,9 +180,9 @@ namespace DynaMapsViewExtension
                 MAPLuv.Children.Clear();
                 /*Get the string of the address */
                 string InputAdress = Adress.Text;
-                // Spaces become "+" for the query string, e.g. "1 Main Street" becomes
-                // "1+Main+Street".
-                string InputAdressPlus = InputAdress.Replace(" ", "+");
+                // URL-encoded for the query string: spaces become "+", e.g. "1 Main Street" becomes
+                // "1+Main+Street", and characters such as "&", "#" or "é" are escaped.
+                string InputAdressPlus = WebUtility.UrlEncode(InputAdress);
 
                 /* Execute the web request to get the information */
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://nominatim.openstreetmap.org/search?q=" + InputAdressPlus + "&format=xml&polygon=1&addressdetails=1");//The service needs the user agent to be defined
@@ -190,6 +193,7 @@ namespace DynaMapsViewExtension
                 Stream responseStream = webResponse.GetResponseStream();
                 StreamReader oReader = new StreamReader(responseStream);
                 string Response = oReader.ReadToEnd();
+                webResponse.Close();
 
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.LoadXml(Response);
@@ -249,6 +253,7 @@ namespace DynaMapsViewExtension
                 Stream responseStream = webResponse.GetResponseStream();
                 StreamReader oReader = new StreamReader(responseStream);
                 string Response = oReader.ReadToEnd();
+                webResponse.Close();
                  
                 string tempDir = System.IO.Path.GetTempPath();
 

@@ -11,16 +11,18 @@ using Dynamo.Extensions;
 namespace DynaMapsViewExtension
 {
     /// <summary>
-    /// Keeps the ready parameters so Dispose can detach the handlers from the same workspace object
-    /// the constructor attached them to.
+    /// Keeps the workspace the constructor attached the handlers to, so Dispose detaches them from that
+    /// same workspace even after another one is opened.
     /// </summary>
     public class DynaMapsWindowViewModel : Dynamo.Core.NotificationObject, IDisposable
     {
         ReadyParams readyParams;
+        Dynamo.Graph.Workspaces.WorkspaceModel workspace;
 
         public DynaMapsWindowViewModel(ReadyParams p)
         {
             readyParams = p;
+            workspace = p.CurrentWorkspaceModel;
             p.CurrentWorkspaceModel.NodeAdded +=
               CurrentWorkspaceModel_NodesChanged;
             p.CurrentWorkspaceModel.NodeRemoved +=
@@ -38,9 +40,9 @@ namespace DynaMapsViewExtension
         /// </summary>
         public void Dispose()
         {
-            readyParams.CurrentWorkspaceModel.NodeAdded -=
+            workspace.NodeAdded -=
               CurrentWorkspaceModel_NodesChanged;
-            readyParams.CurrentWorkspaceModel.NodeRemoved -=
+            workspace.NodeRemoved -=
               CurrentWorkspaceModel_NodesChanged;
         }
     }
