@@ -42,9 +42,15 @@ namespace DynaMaps.Tests
         public NodeRunTests()
         {
             Write(City);
-            string samples = Path.Combine(Path.GetTempPath(), "DynaMapsTestSamples.txt");
-            File.WriteAllText(samples, "48.0 2.0 30\n48.002 2.002 40\n");
-            ElevationService.ElevationServer.Register(samples);
+            Elevations("48.0 2.0 30\n48.002 2.002 40\n");
+        }
+
+        /// <summary>The elevation service's samples, one "latitude longitude elevation" a line.</summary>
+        static void Elevations(string samples)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "DynaMapsTestSamples.txt");
+            File.WriteAllText(path, samples);
+            ElevationService.ElevationServer.Register(path);
         }
 
         public void Dispose() => DocumentManager.Instance.CurrentDBDocument = null;
@@ -214,9 +220,7 @@ namespace DynaMaps.Tests
         [Fact]
         public void N11_buildings_move_down_onto_terrain_below_them_and_no_buildings_give_none()
         {
-            string samples = Path.Combine(Path.GetTempPath(), "DynaMapsTestSamples.txt");
-            File.WriteAllText(samples, "48.0 2.0 -30\n48.002 2.002 -40\n");
-            ElevationService.ElevationServer.Register(samples);
+            Elevations("48.0 2.0 -30\n48.002 2.002 -40\n");
             var topo = new LiveTopoMeshNodeModel();
             var footprints = new LiveFootPrintAsSurfaceNodeModel();
             var crop = new BoolSelector { Value = true };
